@@ -198,11 +198,13 @@ namespace Renlera.DEC.UI
 		private void PrintAll()
 		{
 			int pageIndex = 1;
+			string title = _RptObj("TITLE").Text;
 			// One page per nine containers, e.g. 20 containers give pages with indexes 0-8, 9-17
 			// and 18-19 followed by seven blank slots.
 			for ( int ContIndex = 0; ContIndex < this.contCount; ContIndex += ItemPerPage )
 			{
-				// TITLE is blanked from the second page on.
+				// TITLE is blanked from the second page on, and set back after the last page for
+				// the next copy.
 				if (pageIndex!=1)
 				{
 					_RptObj("TITLE").Text = "";
@@ -213,6 +215,7 @@ namespace Renlera.DEC.UI
 				this._rpt.PrintToPrinter(1, false, 0, 0);
 				pageIndex++;
 			}
+			_RptObj("TITLE").Text = title;
 		}
 
 		private void FillBillNo()
