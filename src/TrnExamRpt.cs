@@ -111,6 +111,7 @@ namespace Renlera.DEC.UI
 		public void Print()
 		{
 			DialogResult _msgDlgRslt;
+			TrnExamDlg _dlg = null;
 			// 检查没有安装打印机时，立即返回	
 			if ( PrinterSettings.InstalledPrinters.Count == 0 )
 			{
@@ -121,7 +122,7 @@ namespace Renlera.DEC.UI
 			{
 				try
 				{
-					TrnExamDlg _dlg = new TrnExamDlg();
+					_dlg = new TrnExamDlg();
 					_msgDlgRslt = _dlg.ShowDialog();
 					if ( _msgDlgRslt != DialogResult.OK )
 					{
@@ -149,10 +150,6 @@ namespace Renlera.DEC.UI
 					// Each copy sends every page again as separate print jobs.
 					for (int i = 0; i < _dlg.rptParams.pageCount; i++)
 						this._PrintSheet();
-
-					this._rpt.Close();
-					this._rpt = null;
-					_dlg.Dispose();
 				}
 				catch(Exception _e)
 				{
@@ -161,8 +158,15 @@ namespace Renlera.DEC.UI
 			}
 			finally
 			{
-				// Runs on cancel and on error too; _msgDlg is still null when the dialog was
-				// cancelled.
+				// Runs on cancel and on error too; _rpt and _msgDlg are still null when the dialog
+				// was cancelled.
+				if ( this._rpt != null )
+				{
+					this._rpt.Close();
+					this._rpt = null;
+				}
+				if ( _dlg != null )
+					_dlg.Dispose();
 				if( _msgDlg != null)
 				{
 					_msgDlg.Close();
