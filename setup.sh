@@ -2,6 +2,7 @@
 # Installs and starts what the library needs here (as root): Mono and Windows Forms, Xvfb on :99,
 # and CUPS with two PDF queues standing in for printers (PDF, the default, and PDF2).
 set -e
+PATH=/usr/sbin:/sbin:$PATH
 pkgs="mono-devel libmono-system-windows-forms4.0-cil xvfb cups printer-driver-cups-pdf fonts-wqy-zenhei poppler-utils"
 if ! dpkg -s $pkgs >/dev/null 2>&1; then
 	apt-get update

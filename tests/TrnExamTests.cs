@@ -5,6 +5,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -98,6 +99,7 @@ namespace Renlera.DEC.UI
 			ProcessStartInfo start = new ProcessStartInfo(program, arguments);
 			start.UseShellExecute = false;
 			start.RedirectStandardOutput = true;
+			start.StandardOutputEncoding = Encoding.UTF8;
 			using (Process process = Process.Start(start))
 			{
 				string output = process.StandardOutput.ReadToEnd();
