@@ -8,8 +8,12 @@ if ! dpkg -s $pkgs >/dev/null 2>&1; then
 	apt-get update
 	DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends $pkgs
 fi
-pgrep -x Xvfb >/dev/null || { Xvfb :99 -screen 0 1024x768x24 </dev/null >/dev/null 2>&1 & }
-pgrep -x cupsd >/dev/null || cupsd </dev/null >/dev/null 2>&1
+# Both start afresh: one still shutting down would pass for running, and its stale socket for ready.
+pkill -x 'Xvfb|cupsd' || true
+while pgrep -x 'Xvfb|cupsd' >/dev/null; do sleep 1; done
+rm -f /tmp/.X11-unix/X99 /tmp/.X99-lock
+Xvfb :99 -screen 0 1024x768x24 </dev/null >/dev/null 2>&1 &
+cupsd </dev/null >/dev/null 2>&1
 until [ -e /tmp/.X11-unix/X99 ]; do sleep 1; done
 until lpstat -r >/dev/null 2>&1; do sleep 1; done
 for queue in PDF PDF2; do
