@@ -52,7 +52,7 @@ namespace Renlera.DEC.UI
 			// groupBox1 初值
 			string m_printType = string.Empty;
 			string m_topMargin = string.Empty,m_leftMargin = string.Empty;
-			string m_e_printer="";
+			string m_printer="";
 			// If any registry read throws, the reads after it are skipped and those settings stay
 			// empty, so they fall back below.
 			try
@@ -60,7 +60,7 @@ namespace Renlera.DEC.UI
 				m_printType = RegEdit.GetRegistry("TRN","TrnPrintMode").ToString();
 				m_topMargin = RegEdit.GetRegistry("TRN","TopMargin").ToString();
 				m_leftMargin = RegEdit.GetRegistry("TRN","LeftMargin").ToString();
-				m_e_printer = RegEdit.GetRegistry("TRN","printer").ToString();
+				m_printer = RegEdit.GetRegistry("TRN","printer").ToString();
 			}
 			catch{}
 			// Only "1" selects text-only printing; any other stored value gives the full layout.
@@ -85,7 +85,7 @@ namespace Renlera.DEC.UI
 				}
 			
 			for ( int i = 0; i < Printers.Items.Count; i ++ )
-				if ( Printers.Items[i].ToString() == m_e_printer )
+				if ( Printers.Items[i].ToString() == m_printer )
 				{
 					Printers.SelectedIndex = i;
 					break;
