@@ -28,7 +28,7 @@ namespace Renlera.DEC.UI
 		}
 		
 		
-		#region Iniialize
+		#region Initialize
 		/// <summary>
 		/// The report must hold one text object per column for each slot 1 to 9, e.g. CONTANO1 to
 		/// CONTANO9.
@@ -110,7 +110,6 @@ namespace Renlera.DEC.UI
 		#region Print
 		public void Print()
 		{
-			DialogResult _msgDlgRslt;
 			TrnExamDlg _dlg = null;
 			// 检查没有安装打印机时，立即返回	
 			if ( PrinterSettings.InstalledPrinters.Count == 0 )
@@ -123,8 +122,7 @@ namespace Renlera.DEC.UI
 				try
 				{
 					_dlg = new TrnExamDlg();
-					_msgDlgRslt = _dlg.ShowDialog();
-					if ( _msgDlgRslt != DialogResult.OK )
+					if ( _dlg.ShowDialog() != DialogResult.OK )
 					{
 						return;
 					}
@@ -335,8 +333,7 @@ namespace Renlera.DEC.UI
 		/// </summary>
 		private TextObject _RptObj(string objName)
 		{
-			string tmpObjName = objName.Replace("_", string.Empty);
-			return _rpt.Section3.ReportObjects[tmpObjName] as TextObject;
+			return _rpt.Section3.ReportObjects[objName.Replace("_", string.Empty)] as TextObject;
 		}
 
 		private void _FillHead(string fieldName)
